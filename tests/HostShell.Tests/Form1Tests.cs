@@ -40,11 +40,10 @@ namespace HostShell.Tests
 		}
 
 
-		private Form1 Show()
+		private void Show()
 		{
 			form = new Form1();
 			form.Show();
-			return form;
 		}
 
 
